@@ -1,0 +1,75 @@
+using System;
+using System.Data;
+using DAL;
+using System.Data.SqlClient;
+
+public partial class _PutInfo : System.Web.UI.Page
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (!this.IsPostBack)
+        {
+            string UDID = null;
+            string MODEL = null;
+            string Region = null;
+            UDID = Request["UDID"];
+            MODEL = Request["MODEL"];
+            Region = Request["Region"];        
+            if ( String.IsNullOrEmpty(UDID)) 
+             {
+                return; 
+             }
+                PutInfo(UDID, MODEL, Region);
+         
+        }
+    }
+
+    #region 传入数据
+
+    private void PutInfo(string UDID, string MODEL, string Region)
+    {
+        string strSql = "";
+        try
+        {
+            DataTable dt = new DataTable();
+            strSql = "SELECT UDID FROM Equipment where UDID=" + UDID;
+            dt = SqlHelper.Get_DataTable(strSql, SqlHelper.ConnStr, "Equipment");
+            if (dt.Rows.Count > 0)
+            {
+                int result = 0;
+                string SqlStr = "UPDATE Equipment SET MODEL =#MODEL#,Region = #Region# WHERE UDID = #UDID#";
+                SqlStr = SqlStr.Replace("#UDID#", UDID);
+                SqlStr = SqlStr.Replace("#MODEL#", MODEL);
+                SqlStr = SqlStr.Replace("#Region#", Region);
+                result = SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr);
+                if (result > 0)
+                {
+                    Response.Write("0000");
+                }          
+            }
+            else
+            {
+                int result2 = 0;
+                string SqlStr2 = "INSERT INTO Equipment(UDID,MODEL,Region)" +
+                                               "VALUES(#UDID#,#MODEL#,#Region#)";
+                SqlStr2 = SqlStr2.Replace("#UDID#", UDID);
+                SqlStr2 = SqlStr2.Replace("#MODEL#", MODEL);
+                SqlStr2 = SqlStr2.Replace("#Region#", Region);
+                result2 = SqlHelper.Run_SQL(SqlStr2, SqlHelper.ConnStr);
+                if (result2 > 0)
+                {
+                    Response.Write("0000");
+                }            
+            }
+
+        }
+        catch (Exception ex)
+        {
+            Response.Write("1111");
+            Response.Write(ex.Message);
+        }
+
+    }
+
+    #endregion
+}

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="PutInfo.aspx.cs" Inherits="_PutInfo" %>

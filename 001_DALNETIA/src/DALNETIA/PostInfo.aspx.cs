@@ -162,7 +162,7 @@ public partial class _PostInfo : System.Web.UI.Page
         try
         {
             string SqlStr = "INSERT INTO SendInfo(UDIDS,Contents)" +
-                            "VALUES('#UDIDS#',#Content#)";
+                            "VALUES('#UDIDS#','#Content#')";
 
             SqlStr = SqlStr.Replace("#UDIDS#", UDIDS);
             SqlStr = SqlStr.Replace("#Content#", Contents);

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="PostInfo.aspx.cs" Inherits="_PostInfo" %>

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using DAL;
 using Xunit;
 
@@ -9,14 +10,12 @@ public class PutInfoTests
     public void RegistersDeviceThenUpdatesIt()
     {
         string udid = Site.NewUdid();
+        string device = "SELECT MODEL, Region FROM Equipment WHERE UDID='" + udid + "'";
         Assert.Equal("0000", Site.Register(udid, "iPhone", "Beijing"));
-        DataRow row = Site.Query("SELECT MODEL, Region FROM Equipment WHERE UDID='" + udid + "'").Rows[0];
-        Assert.Equal(new object[] { "iPhone", "Beijing" }, row.ItemArray);
+        Assert.Equal(new object[] { "iPhone", "Beijing" }, Assert.Single(Site.Query(device).Rows.Cast<DataRow>()).ItemArray);
 
         Assert.Equal("0000", Site.Register(udid, "iPad", "Shanghai"));
-        DataTable rows = Site.Query("SELECT MODEL, Region FROM Equipment WHERE UDID='" + udid + "'");
-        Assert.Single(rows.Rows);
-        Assert.Equal(new object[] { "iPad", "Shanghai" }, rows.Rows[0].ItemArray);
+        Assert.Equal(new object[] { "iPad", "Shanghai" }, Assert.Single(Site.Query(device).Rows.Cast<DataRow>()).ItemArray);
     }
 
     [Fact]
@@ -32,7 +31,7 @@ public class PutInfoTests
     [Fact]
     public void GetDataSetReturnsThePageOfRows()
     {
-        string model = Site.NewUdid().Substring(0, 20);
+        string model = Guid.NewGuid().ToString("N");
         var udids = new[] { Site.NewUdid(), Site.NewUdid(), Site.NewUdid() };
         Array.Sort(udids, StringComparer.Ordinal);
         foreach (string udid in udids)

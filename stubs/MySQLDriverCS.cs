@@ -33,25 +33,54 @@ namespace MySQLDriverCS
 
     public class MySQLCommand
     {
-        private readonly MySqlCommand command;
+        internal readonly MySqlCommand Command;
 
         public MySQLCommand(string sql, MySQLConnection connection)
         {
-            command = new MySqlCommand(sql, connection.Connection);
+            Command = new MySqlCommand(sql, connection.Connection);
+            Parameters = new MySQLParameterCollection(Command.Parameters);
         }
+
+        public MySQLParameterCollection Parameters { get; private set; }
 
         public int ExecuteNonQuery()
         {
-            return command.ExecuteNonQuery();
+            return Command.ExecuteNonQuery();
         }
     }
 
-    // DbDataAdapter brings the Fill overloads that SqlHelper calls.
+    public class MySQLParameter
+    {
+        internal readonly MySqlParameter Parameter;
+
+        public MySQLParameter(string name, object value)
+        {
+            Parameter = new MySqlParameter(name, value);
+        }
+    }
+
+    public class MySQLParameterCollection
+    {
+        private readonly MySqlParameterCollection parameters;
+
+        internal MySQLParameterCollection(MySqlParameterCollection parameters)
+        {
+            this.parameters = parameters;
+        }
+
+        public void Add(MySQLParameter parameter)
+        {
+            parameters.Add(parameter.Parameter);
+        }
+    }
+
+    // DbDataAdapter brings the Fill overloads that SqlHelper calls; Fill opens and closes a
+    // closed connection itself.
     public class MySQLDataAdapter : DbDataAdapter
     {
-        public MySQLDataAdapter(string sql, MySQLConnection connection)
+        public MySQLDataAdapter(MySQLCommand selectCommand)
         {
-            SelectCommand = new MySqlCommand(sql, connection.Connection);
+            SelectCommand = selectCommand.Command;
         }
     }
 }

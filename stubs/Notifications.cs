@@ -9,7 +9,7 @@ using System.Web.Script.Serialization;
 
 namespace JdSoft.Apple.Apns.Notifications
 {
-    public class NotificationService
+    public class NotificationService : IDisposable
     {
         public delegate void OnError(object sender, Exception ex);
         public delegate void OnNotificationTooLong(object sender, NotificationLengthException ex);
@@ -53,6 +53,15 @@ namespace JdSoft.Apple.Apns.Notifications
             }
             NotificationSuccess?.Invoke(this, notification);
             return true;
+        }
+
+        // Nothing to close or release: the stand-in holds no connection or worker thread.
+        public void Close()
+        {
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using MySQLDriverCS;
 using Xunit;
 
 public class PostInfoTests
@@ -11,7 +12,7 @@ public class PostInfoTests
 
     static string[] SentTo(string contents)
     {
-        return Site.Query("SELECT UDIDS FROM SendInfo WHERE Contents='" + contents + "'")
+        return Site.Query("SELECT UDIDS FROM SendInfo WHERE Contents=@Contents", new MySQLParameter("@Contents", contents))
             .Rows.Cast<System.Data.DataRow>().Select(r => (string)r["UDIDS"]).OrderBy(u => u).ToArray();
     }
 
@@ -32,12 +33,12 @@ public class PostInfoTests
     [Fact]
     public void SendsByUdidAndByRegion()
     {
-        string region = Guid.NewGuid().ToString("N");
+        string region = "Xi'an " + Guid.NewGuid();
         string udid = Site.NewUdid();
         Site.Register(udid, "iPhone", region);
 
         string text = "by udid " + Guid.NewGuid();
-        Assert.Equal("成功1个，失败0个！", Post(1, "'" + udid + "'", text));
+        Assert.Equal("成功1个，失败0个！", Post(1, udid, text));
         Assert.Equal(new[] { udid }, SentTo(text));
 
         text = "by region " + Guid.NewGuid();
@@ -46,13 +47,15 @@ public class PostInfoTests
     }
 
     [Fact]
-    public void AnswersNothingWithoutContentsAndCountsAFailedInsert()
+    public void AnswersNothingWithoutContentsAndRecordsAQuotedMessage()
     {
         string region = Guid.NewGuid().ToString("N");
         string udid = Site.NewUdid();
         Site.Register(udid, "iPhone", region);
 
         Assert.Equal("", Site.Get("PostInfo.aspx", "Type=3&Where=" + region));
-        Assert.Equal("成功0个，失败1个,失败的为（" + udid + ",）！", Post(3, region, "it's"));
+        string text = "it's " + Guid.NewGuid();
+        Assert.Equal("成功1个，失败0个！", Post(3, region, text));
+        Assert.Equal(new[] { udid }, SentTo(text));
     }
 }

@@ -19,13 +19,23 @@ public class PutInfoTests
     }
 
     [Fact]
-    public void AnswersNothingWithoutUdidAndTheErrorForBareText()
+    public void AnswersNothingWithoutUdidAndStoresAnOmittedRegionAsNull()
     {
-        Assert.Equal("", Site.Get("PutInfo.aspx", "MODEL='iPhone'&Region='Beijing'"));
-        string udid = "x" + Site.NewUdid();
-        string answer = Site.Get("PutInfo.aspx", "UDID=" + udid + "&MODEL='iPhone'&Region='Beijing'");
-        Assert.StartsWith("1111", answer);
-        Assert.Contains(udid, answer);
+        Assert.Equal("", Site.Get("PutInfo.aspx", "MODEL=iPhone&Region=Beijing"));
+        string udid = Site.NewUdid();
+        Assert.Equal("0000", Site.Get("PutInfo.aspx", "UDID=" + udid + "&MODEL=Tom's%20iPhone"));
+        DataRow device = Assert.Single(Site.Query("SELECT MODEL, Region FROM Equipment WHERE UDID='" + udid + "'").Rows.Cast<DataRow>());
+        Assert.Equal(new object[] { "Tom's iPhone", DBNull.Value }, device.ItemArray);
+    }
+
+    [Fact]
+    public void GetDataTableHandsItsConnectionBackToThePool()
+    {
+        string connStr = SqlHelper.ConnStr + ";Maximum Pool Size=1;Connection Timeout=3";
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Single(SqlHelper.Get_DataTable("SELECT 1", connStr, "One").Rows);
+        }
     }
 
     [Fact]

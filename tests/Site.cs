@@ -3,6 +3,7 @@ using System.Data;
 using System.Net;
 using System.Text;
 using DAL;
+using MySQLDriverCS;
 
 // The site served by start.sh, and the rows it writes, read through the DAL.
 static class Site
@@ -27,11 +28,11 @@ static class Site
 
     public static string Register(string udid, string model, string region)
     {
-        return Get("PutInfo.aspx", Arg("UDID", "'" + udid + "'") + "&" + Arg("MODEL", "'" + model + "'") + "&" + Arg("Region", "'" + region + "'"));
+        return Get("PutInfo.aspx", Arg("UDID", udid) + "&" + Arg("MODEL", model) + "&" + Arg("Region", region));
     }
 
-    public static DataTable Query(string sql)
+    public static DataTable Query(string sql, params MySQLParameter[] values)
     {
-        return SqlHelper.Get_DataTable(sql, SqlHelper.ConnStr, "Result");
+        return SqlHelper.Get_DataTable(sql, SqlHelper.ConnStr, "Result", values);
     }
 }

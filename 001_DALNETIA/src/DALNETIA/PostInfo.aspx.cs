@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using DAL;
+using MySQLDriverCS;
 using JdSoft.Apple.Apns.Notifications;
 
 public partial class _PostInfo : System.Web.UI.Page
@@ -42,7 +43,7 @@ public partial class _PostInfo : System.Web.UI.Page
             {
 
                 DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where UDID=" + Where, SqlHelper.ConnStr, "Equipment"); ;
+                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where UDID=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
                 str = SendMes(dt,Contents);                    
                 Response.Write(str);
             }
@@ -57,7 +58,7 @@ public partial class _PostInfo : System.Web.UI.Page
             {
 
                 DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where MODEL='" + Where+"'", SqlHelper.ConnStr, "Equipment"); ;
+                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where MODEL=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
                 str = SendMes(dt, Contents);
                 Response.Write(str);
             }
@@ -72,7 +73,7 @@ public partial class _PostInfo : System.Web.UI.Page
             {
 
                 DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where Region='" + Where + "'", SqlHelper.ConnStr, "Equipment"); ;
+                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where Region=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
                 str = SendMes(dt ,Contents);
                 Response.Write(str);
             }
@@ -135,6 +136,8 @@ public partial class _PostInfo : System.Web.UI.Page
                    }
               
             }
+            service.Close();
+            service.Dispose();
             if (FaliNum > 0)
             {
                 return "成功" + SuccessNum + "个，失败" + FaliNum + "个,失败的为（" + FaildUDIDS + "）！";
@@ -162,11 +165,9 @@ public partial class _PostInfo : System.Web.UI.Page
         try
         {
             string SqlStr = "INSERT INTO SendInfo(UDIDS,Contents)" +
-                            "VALUES('#UDIDS#','#Content#')";
+                            "VALUES(@UDIDS,@Contents)";
 
-            SqlStr = SqlStr.Replace("#UDIDS#", UDIDS);
-            SqlStr = SqlStr.Replace("#Content#", Contents);
-            return SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr);
+            return SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr, new MySQLParameter("@UDIDS", UDIDS), new MySQLParameter("@Contents", Contents));
         }
         catch (Exception)
         {

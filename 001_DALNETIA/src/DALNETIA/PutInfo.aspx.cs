@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using DAL;
+using MySQLDriverCS;
 using System.Data.SqlClient;
 
 public partial class _PutInfo : System.Web.UI.Page
@@ -32,16 +33,13 @@ public partial class _PutInfo : System.Web.UI.Page
         try
         {
             DataTable dt = new DataTable();
-            strSql = "SELECT UDID FROM Equipment where UDID=" + UDID;
-            dt = SqlHelper.Get_DataTable(strSql, SqlHelper.ConnStr, "Equipment");
+            strSql = "SELECT UDID FROM Equipment where UDID=@UDID";
+            dt = SqlHelper.Get_DataTable(strSql, SqlHelper.ConnStr, "Equipment", new MySQLParameter("@UDID", UDID));
             if (dt.Rows.Count > 0)
             {
                 int result = 0;
-                string SqlStr = "UPDATE Equipment SET MODEL =#MODEL#,Region = #Region# WHERE UDID = #UDID#";
-                SqlStr = SqlStr.Replace("#UDID#", UDID);
-                SqlStr = SqlStr.Replace("#MODEL#", MODEL);
-                SqlStr = SqlStr.Replace("#Region#", Region);
-                result = SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr);
+                string SqlStr = "UPDATE Equipment SET MODEL =@MODEL,Region = @Region WHERE UDID = @UDID";
+                result = SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
                 if (result > 0)
                 {
                     Response.Write("0000");
@@ -51,11 +49,8 @@ public partial class _PutInfo : System.Web.UI.Page
             {
                 int result2 = 0;
                 string SqlStr2 = "INSERT INTO Equipment(UDID,MODEL,Region)" +
-                                               "VALUES(#UDID#,#MODEL#,#Region#)";
-                SqlStr2 = SqlStr2.Replace("#UDID#", UDID);
-                SqlStr2 = SqlStr2.Replace("#MODEL#", MODEL);
-                SqlStr2 = SqlStr2.Replace("#Region#", Region);
-                result2 = SqlHelper.Run_SQL(SqlStr2, SqlHelper.ConnStr);
+                                               "VALUES(@UDID,@MODEL,@Region)";
+                result2 = SqlHelper.Run_SQL(SqlStr2, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
                 if (result2 > 0)
                 {
                     Response.Write("0000");

@@ -37,10 +37,10 @@ namespace DAL
         /// <summary>
         /// 执行 insert,update语句，返回影响行数
         /// </summary>
-        public static int Run_SQL(string SQL,string ConnStr)
+        public static int Run_SQL(string SQL,string ConnStr, params MySQLDriverCS.MySQLParameter[] Params)
         {
             MySQLDriverCS.MySQLConnection _conn = Open_Conn(ConnStr);
-            MySQLDriverCS.MySQLCommand cmd = Create_Cmd(SQL, _conn);
+            MySQLDriverCS.MySQLCommand cmd = Create_Cmd(SQL, _conn, Params);
             try
             {
                 int result=cmd.ExecuteNonQuery();
@@ -56,17 +56,21 @@ namespace DAL
         /// <summary>
         /// 创建一个MYSQLCOMMAND
         /// </summary>
-        public static MySQLDriverCS.MySQLCommand Create_Cmd(string SQL, MySQLDriverCS.MySQLConnection Conn)
+        public static MySQLDriverCS.MySQLCommand Create_Cmd(string SQL, MySQLDriverCS.MySQLConnection Conn, params MySQLDriverCS.MySQLParameter[] Params)
         {
             MySQLDriverCS.MySQLCommand result = new MySQLCommand(SQL, Conn);
+            foreach (MySQLDriverCS.MySQLParameter param in Params)
+            {
+                result.Parameters.Add(param);
+            }
             return result;
         }
         /// <summary>
         /// 执行查询，返回DataTable
         /// </summary>
-        public static DataTable Get_DataTable(string SQL, string ConnStr, string Table_name)
+        public static DataTable Get_DataTable(string SQL, string ConnStr, string Table_name, params MySQLDriverCS.MySQLParameter[] Params)
         {
-            MySQLDriverCS.MySQLDataAdapter sda = Get_Adapter(SQL,ConnStr);
+            MySQLDriverCS.MySQLDataAdapter sda = Get_Adapter(SQL,ConnStr, Params);
             DataTable dt = new DataTable(Table_name);
             sda.Fill(dt);
             return dt;
@@ -75,10 +79,10 @@ namespace DAL
         /// <summary>
         /// 创建一个数据适配器
         /// </summary>
-        public static MySQLDriverCS.MySQLDataAdapter  Get_Adapter(string  SQL,string ConnStr)
+        public static MySQLDriverCS.MySQLDataAdapter  Get_Adapter(string  SQL,string ConnStr, params MySQLDriverCS.MySQLParameter[] Params)
         {
-            MySQLDriverCS.MySQLConnection _conn = Open_Conn(ConnStr);
-            MySQLDataAdapter result=new MySQLDataAdapter(SQL, _conn);
+            MySQLDriverCS.MySQLConnection _conn = new MySQLConnection(ConnStr);
+            MySQLDataAdapter result=new MySQLDataAdapter(Create_Cmd(SQL, _conn, Params));
             return result;
         }
 

@@ -4,8 +4,8 @@
 # The FastCGI server's log, with the pages' Console output, is run/fastcgi.log.
 set -e
 cd "$(dirname "$0")"
-site=001_DALNETIA/src/DALNETIA
-dotnet build 002_Blog/src/Blog/DAL.csproj -o $site/bin
+site=DALNETIA
+dotnet build DAL/DAL.csproj -o $site/bin
 mysqladmin ping >/dev/null 2>&1 || service mariadb start
 mysql < schema.sql
 mkdir -p run

@@ -42,8 +42,7 @@ public partial class _PostInfo : System.Web.UI.Page
             try
             {
 
-                DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where UDID=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
+                DataTable dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where UDID=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where));
                 str = SendMes(dt,Contents);                    
                 Response.Write(str);
             }
@@ -57,8 +56,7 @@ public partial class _PostInfo : System.Web.UI.Page
             try
             {
 
-                DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where MODEL=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
+                DataTable dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where MODEL=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where));
                 str = SendMes(dt, Contents);
                 Response.Write(str);
             }
@@ -72,8 +70,7 @@ public partial class _PostInfo : System.Web.UI.Page
             try
             {
 
-                DataTable dt = new DataTable();
-                dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where Region=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where)); ;
+                DataTable dt = SqlHelper.Get_DataTable("SELECT UDID FROM Equipment where Region=@Where", SqlHelper.ConnStr, "Equipment", new MySQLParameter("@Where", Where));
                 str = SendMes(dt ,Contents);
                 Response.Write(str);
             }

@@ -10,12 +10,9 @@ public partial class _PutInfo : System.Web.UI.Page
     {
         if (!this.IsPostBack)
         {
-            string UDID = null;
-            string MODEL = null;
-            string Region = null;
-            UDID = Request["UDID"];
-            MODEL = Request["MODEL"];
-            Region = Request["Region"];        
+            string UDID = Request["UDID"];
+            string MODEL = Request["MODEL"];
+            string Region = Request["Region"];        
             if ( String.IsNullOrEmpty(UDID)) 
              {
                 return; 
@@ -29,17 +26,14 @@ public partial class _PutInfo : System.Web.UI.Page
 
     private void PutInfo(string UDID, string MODEL, string Region)
     {
-        string strSql = "";
         try
         {
-            DataTable dt = new DataTable();
-            strSql = "SELECT UDID FROM Equipment where UDID=@UDID";
-            dt = SqlHelper.Get_DataTable(strSql, SqlHelper.ConnStr, "Equipment", new MySQLParameter("@UDID", UDID));
+            string strSql = "SELECT UDID FROM Equipment where UDID=@UDID";
+            DataTable dt = SqlHelper.Get_DataTable(strSql, SqlHelper.ConnStr, "Equipment", new MySQLParameter("@UDID", UDID));
             if (dt.Rows.Count > 0)
             {
-                int result = 0;
                 string SqlStr = "UPDATE Equipment SET MODEL =@MODEL,Region = @Region WHERE UDID = @UDID";
-                result = SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
+                int result = SqlHelper.Run_SQL(SqlStr, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
                 if (result > 0)
                 {
                     Response.Write("0000");
@@ -47,10 +41,9 @@ public partial class _PutInfo : System.Web.UI.Page
             }
             else
             {
-                int result2 = 0;
                 string SqlStr2 = "INSERT INTO Equipment(UDID,MODEL,Region)" +
                                                "VALUES(@UDID,@MODEL,@Region)";
-                result2 = SqlHelper.Run_SQL(SqlStr2, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
+                int result2 = SqlHelper.Run_SQL(SqlStr2, SqlHelper.ConnStr, new MySQLParameter("@UDID", UDID), new MySQLParameter("@MODEL", MODEL), new MySQLParameter("@Region", Region));
                 if (result2 > 0)
                 {
                     Response.Write("0000");

@@ -91,8 +91,8 @@ public partial class _PostInfo : System.Web.UI.Page
         { 
             //初始化
             int SuccessNum=0;
-            int FaliNum=0;
-            string FaildUDIDS="";
+            int FailNum=0;
+            string FailedUDIDS="";
             bool sandbox = true;
             string deviceToken = "<DEVICE_TOKEN>" ;
             string p12File = ".\\aps_developer_identity.p12";
@@ -121,27 +121,27 @@ public partial class _PostInfo : System.Web.UI.Page
                 notification.Payload.Sound = "default";
                 notification.Payload.Badge = 1;             
                    service.QueueNotification(notification);
-                   result = ExcueSql(deviceToken, Contents);
+                   result = ExecuteSql(deviceToken, Contents);
                    if (result > 0)
                    {
                        SuccessNum = SuccessNum + 1;
                    }
                    else
                    {
-                       FaliNum = FaliNum + 1;
-                       FaildUDIDS += dt.Rows[i]["UDID"].ToString() + ",";  
+                       FailNum = FailNum + 1;
+                       FailedUDIDS += dt.Rows[i]["UDID"].ToString() + ",";  
                    }
               
             }
             service.Close();
             service.Dispose();
-            if (FaliNum > 0)
+            if (FailNum > 0)
             {
-                return "成功" + SuccessNum + "个，失败" + FaliNum + "个,失败的为（" + FaildUDIDS + "）！";
+                return "成功" + SuccessNum + "个，失败" + FailNum + "个,失败的为（" + FailedUDIDS + "）！";
             }
             else
             {
-                return "成功" + SuccessNum + "个，失败" + FaliNum + "个！";
+                return "成功" + SuccessNum + "个，失败" + FailNum + "个！";
             }
         }
         catch (System.Exception ex)
@@ -157,7 +157,7 @@ public partial class _PostInfo : System.Web.UI.Page
     /// <summary>
     /// 执行发送SQL
     /// </summary>
-    public static int ExcueSql(string UDIDS, string Contents)
+    public static int ExecuteSql(string UDIDS, string Contents)
     {
         try
         {
